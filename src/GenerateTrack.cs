@@ -194,6 +194,11 @@ public class GenerateTrack : MonoBehaviour
         return currentlevel.environment;
     }
 
+    void Update()
+    {
+        GenerateCloud();
+    }
+
     void GenerateCloud()
     {
         // Clouds are spawned up to 500 units ahead of the camera; each spawn pushes the trigger 10
