@@ -51,8 +51,9 @@ public static class GameScene
         boat.GetComponent<AudioSource>().clip = Clip("engine", 2);
         Rigidbody body = boat.GetComponent<Rigidbody>();
         body.mass = 0.1f;
+        body.drag = 0.3f;
         body.angularDrag = 2;
-        body.maxAngularVelocity = 4;
+        body.maxAngularVelocity = 4.5f;
 
         PlayerControl player = boat.GetComponent<PlayerControl>();
         player.baseNormalSpeed = 8;

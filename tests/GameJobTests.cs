@@ -47,7 +47,7 @@ public class GameJobTests : GameTest
         Assert.Equal(Player.distance * 10 + "m", Text("Distance"));
         Assert.True(Player.distance > 2 && The.guiControl.bestDistanceCrown.activeSelf);
         Assert.Equal(z / 500, The.guiControl.distanceSlider.value, 1);
-        Assert.True(The.generateTrack.endPoint.z > z + 200);
+        Assert.True(The.generateTrack.endPoint.z > z + 200 && The.generateTrack.envEndPoint.z > z + 250 && The.generateTrack.cloudTrigger > z + 400);
         JumpRamp far = Object.FindObjectsOfType<JumpRamp>().First(r => r.transform.position.z > z + 150);
         Assert.True(far.transform.position.y < 0);
     }
@@ -141,7 +141,7 @@ public class GameJobTests : GameTest
     {
         Play();
         Frames(200);
-        Hold(130);
+        Hold(150);
         Release(0);
         Until(() => State == gameState.gameOver);
         Until(() => Open("GameOver"), 120);

@@ -17,14 +17,14 @@ namespace UnityEngine
         public static float timeScale = 1;
     }
 
-    /// <summary>The host sets the pointer (mouse button 0, a finger) and the key.</summary>
+    /// <summary>The host sets the pointer (mouse button 0, a finger).</summary>
     public static class Input
     {
-        internal static bool held, released, key;
+        internal static bool held, released;
         internal static Vector3 position, delta;
         public static bool GetMouseButton(int button) => held;
         public static bool GetMouseButtonUp(int button) => released;
-        public static bool anyKey => held || key;
+        public static bool anyKey => held;
         public static Vector3 mousePosition => position;
         public static float GetAxis(string axis) => axis == "Mouse X" ? delta.x : axis == "Mouse Y" ? delta.y : 0;
     }
@@ -66,10 +66,8 @@ namespace UnityEngine
 
         static string Get(string key) => Values.TryGetValue(key, out string v) ? v : null;
         public static int GetInt(string key, int defaultValue = 0) => Get(key) is string v ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key) is string v ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key) ?? defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
-        public static void SetFloat(string key, float value) => Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
         public static void SetString(string key, string value) => Values[key] = value;
         public static void DeleteAll() => Values.Clear();
         public static void Save() => File.WriteAllLines(Path.Combine(Application.persistentDataPath, "playerprefs.txt"), Values.Select(p => p.Key + "\t" + p.Value));

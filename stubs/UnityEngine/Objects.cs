@@ -33,8 +33,6 @@ namespace UnityEngine
             Host.Clone(original, null, (position, rotation));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             Host.Clone(original, parent, (position, rotation));
-
-        internal Object ShallowCopy() => (Object)MemberwiseClone();
     }
 
     public sealed class GameObject : Object

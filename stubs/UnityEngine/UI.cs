@@ -10,7 +10,6 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 
     public class Text : Graphic
@@ -91,7 +90,7 @@ namespace UnityEngine.EventSystems
             {
                 var rect = (RectTransform)g.transform;
                 Vector3 size = Vector3.Scale(rect.sizeDelta, rect.lossyScale) * 0.5f, d = (Vector3)eventData.position - rect.position;
-                if (g.enabled && g.raycastTarget && Mathf.Abs(d.x) <= Mathf.Abs(size.x) && Mathf.Abs(d.y) <= Mathf.Abs(size.y))
+                if (g.enabled && Mathf.Abs(d.x) <= Mathf.Abs(size.x) && Mathf.Abs(d.y) <= Mathf.Abs(size.y))
                     raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
             }
         }
