@@ -49,8 +49,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public float distance;
-        public Vector3 point;
-        public Collider collider;
     }
 
     public class Rigidbody : Component
@@ -188,7 +186,7 @@ namespace UnityEngine
                 }
                 if (enter > exit || enter < 0 || enter > maxDistance || (found && enter >= hit.distance)) continue;
                 found = true;
-                hit = new RaycastHit { distance = enter, point = origin + direction.normalized * enter, collider = box };
+                hit = new RaycastHit { distance = enter };
             }
             return found;
         }
