@@ -2,13 +2,12 @@ using UnityEngine;
 
 /// <summary>
 /// A coin that bursts out along its velocity, is pulled in to the target, and is removed when it
-/// arrives after flightTime.
+/// arrives a second later, as GuiControl's count-up starts.
 /// </summary>
 public class CoinParticle : MonoBehaviour
 {
     public Transform target;
     [HideInInspector] public Vector3 velocity;
-    public float flightTime = 1;
     Vector3 start;
     float t;
 
@@ -19,7 +18,7 @@ public class CoinParticle : MonoBehaviour
 
     void Update()
     {
-        t += Time.deltaTime / flightTime;
+        t += Time.deltaTime;
         transform.position = Vector3.Lerp(start + velocity * t, target.position, t * t);
         if (t >= 1)
         {
