@@ -53,7 +53,7 @@ namespace Heyzap
 
 namespace GameAnalyticsSDK
 {
-    public enum GAProgressionStatus { Undefined, Start, Complete, Fail }
+    public enum GAProgressionStatus { Start, Complete }
 
     public static class GameAnalytics
     {
@@ -67,7 +67,7 @@ namespace GameAnalyticsSDK
 
 namespace IosTapticFeedback
 {
-    public enum NotificationFeedback { Success, Warning, Error }
+    public enum NotificationFeedback { Success, Warning }
     public enum ImpactFeedback { Light, Medium, Heavy }
 
     public static class TapticManager

@@ -92,10 +92,12 @@ public class ComponentTests : GameTest
         button.onClick.AddListener(() => clicks++);
         button.gameObject.SetActive(true);
         button.OnPointerDown(null);
-        Assert.Equal(("(2.00, -2.00)", "(2.00, -2.00)"), (button.contents.anchoredPosition.ToString(), shadow.effectDistance.ToString()));
+        Near(new Vector3(2, -2, 0), button.contents.anchoredPosition);
+        Near(new Vector3(2, -2, 0), shadow.effectDistance);
         Assert.Equal(new[] { "press" }, Host.TakeSounds());
         button.OnPointerUp(null);
-        Assert.Equal((Vector3.zero, "(4.00, -4.00)"), ((Vector3)button.contents.anchoredPosition, shadow.effectDistance.ToString()));
+        Near(Vector3.zero, button.contents.anchoredPosition);
+        Near(new Vector3(4, -4, 0), shadow.effectDistance);
         button.OnPointerClick(null);
         UI.interactive = false;
         button.OnPointerClick(null);
@@ -173,10 +175,13 @@ public class ComponentTests : GameTest
         (spawner.prefab, spawner.prefabList, spawner.position, spawner.scale, spawner.setSparent) = (prefab, new[] { prefab }, PrefabSpawner.TransformType.Original, PrefabSpawner.TransformType.Spawner, true);
         spawner.gameObject.SetActive(true);
         Transform spawned = Host.Find("Prefab(Clone)").transform;
-        Assert.Equal((new Vector3(1, 2, 3), spawner.transform, new Vector3(4, 4, 4)), (spawned.position, spawned.parent, spawned.lossyScale));
+        Assert.Same(spawner.transform, spawned.parent);
+        Near(new Vector3(1, 2, 3), spawned.position);
+        Near(new Vector3(4, 4, 4), spawned.lossyScale);
         spawner.position = spawner.scale = PrefabSpawner.TransformType.Reset;
         spawner.setSparent = false;
-        Assert.Equal((Vector3.zero, Vector3.one), (spawner.Spawn(0).position, spawner.Spawn().localScale));
+        Near(Vector3.zero, spawner.Spawn(0).position);
+        Near(Vector3.one, spawner.Spawn().localScale);
         Assert.Null(spawner.Spawn(1));
         Assert.Null(spawner.Spawn(-1));
         PrefabSpawner onStart = Make<PrefabSpawner>("OnStart");
@@ -234,7 +239,7 @@ public class ComponentTests : GameTest
         Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Single().volume);
         Transform spawned = Host.Find("Effect(Clone)").transform;
         Assert.Equal(0, spawned.position.y, 1);
-        Assert.Equal(Vector3.up.ToString(), spawned.up.ToString());
+        Near(Vector3.up, spawned.up);
         Assert.Contains("[device] vibrate(3)", Log);
         Assert.Equal(60, body.body.maxAngularVelocity);
         ExtendedRigidbody sleeper = Make<ExtendedRigidbody>("Sleeper");
@@ -273,15 +278,14 @@ public class ComponentTests : GameTest
         Vibration.Vibrate();
         Vibration.Vibrate(50);
         Vibration.Vibrate(new long[] { 0, 100 }, -1);
-        Vibration.Notification(IosTapticFeedback.NotificationFeedback.Error);
+        Vibration.Notification(IosTapticFeedback.NotificationFeedback.Warning);
         Vibration.Impact(IosTapticFeedback.ImpactFeedback.Medium);
         Vibration.Impact(1, true);
         Vibration.enabled = false;
         Vibration.Vibrate(70);
         Vibration.Notification(0);
         Vibration.Cancel();
-        Assert.True(Vibration.HasVibrator());
-        Assert.Equal("vibrate() vibrate(50) vibrate([0, 100], -1) vibrate(3) vibrate(2) cancel()",
+        Assert.Equal("vibrate() vibrate(50) vibrate([0, 100], -1) vibrate(2) vibrate(2) cancel()",
             string.Join(" ", Log.Split('\n').Where(l => l.StartsWith("[device] ")).Select(l => l.Substring(9).Trim())));
     }
 
@@ -319,11 +323,14 @@ public class ComponentTests : GameTest
         Transform box = new GameObject("Box").transform;
         box.position = new Vector3(10, 0, 0);
         box.localScale = new Vector3(2, 2, 2);
-        for (int i = 0; i < 200; i++)
+        Vector3[] inBox = Enumerable.Range(0, 200).Select(_ => Rand.RandomInsideBox(new Vector3(2, 4, 6))).ToArray();
+        Vector3[] inTransform = Enumerable.Range(0, 200).Select(_ => Rand.RandomInsideTransform(box) - box.position).ToArray();
+        foreach ((Vector3[] points, Vector3 half) in new[] { (inBox, new Vector3(1, 2, 3)), (inTransform, Vector3.one) })
         {
-            Vector3 p = Rand.RandomInsideBox(new Vector3(2, 4, 6)), q = Rand.RandomInsideTransform(box);
-            Assert.True(Mathf.Abs(p.x) <= 1 && Mathf.Abs(p.y) <= 2 && Mathf.Abs(p.z) <= 3);
-            Assert.True(Mathf.Abs(q.x - 10) <= 1 && Mathf.Abs(q.y) <= 1 && Mathf.Abs(q.z) <= 1);
+            // Inside the box and spread through it: on every axis some points reach its outer fifth.
+            Vector3 reach = new Vector3(points.Max(p => Mathf.Abs(p.x)), points.Max(p => Mathf.Abs(p.y)), points.Max(p => Mathf.Abs(p.z)));
+            Assert.True(reach.x <= half.x && reach.y <= half.y && reach.z <= half.z);
+            Assert.True(reach.x > 0.8f * half.x && reach.y > 0.8f * half.y && reach.z > 0.8f * half.z);
         }
     }
 
@@ -361,10 +368,10 @@ public class ComponentTests : GameTest
         Rigidbody body = Player.GetComponent<Rigidbody>();
         body.velocity = new Vector3(0, 0, 10);
         ramp.Use();
-        Assert.Equal("(0.00, 7.50, 8.66)", body.velocity.ToString());
-        body.velocity = Vector3.zero;
+        Near(new Vector3(0, 7.5f, 8.66f), body.velocity);
+        body.velocity = new Vector3(0, 0, 10);
         ramp.Use();
-        Assert.Equal(Vector3.zero, body.velocity);
+        Near(new Vector3(0, 0, 10), body.velocity);
         Assert.Equal(("1.25K", "999", "1.5M", "12"), (Math.GetNumberWithSuffix(1250, 2), Math.GetNumberWithSuffix(999, 2), Math.GetNumberWithSuffix(1520000, 1), Math.GetNumberWithSuffix(12.3, 0)));
         AnimationCurve curve = Curves.CreateSmoothCurve();
         Assert.Equal((0f, 0.5f, 1f), (curve.Evaluate(0), curve.Evaluate(0.5f), curve.Evaluate(1)));

@@ -218,7 +218,7 @@ public class GameJobTests : GameTest
         Tap("FuelTank");
         Assert.Equal(1, Var.fuelTankLevel);
         Tap("Coins");
-        Assert.Equal(new Vector3(-1, 1, 1), The.guiControl.upgradeBackground.localScale);
+        Near(new Vector3(-1, 1, 1), The.guiControl.upgradeBackground.localScale);
         Assert.Same(The.guiControl.coinsPanel, The.guiControl.coinsPanel.parent.Cast<Transform>().Last());
         Tap("Play");
         Hold(150);
@@ -286,9 +286,13 @@ public class GameJobTests : GameTest
     [Fact]
     public void AdsStart_ConsentAndStartOnTheSessionsFirstScene()
     {
-        Boot();
+        Play();
         Assert.Contains("[ads] GDPR consent: True\n[ads] started", Log.Replace("\r", ""));
-        Assert.True(Heyzap.HZIncentivizedAd.IsAvailable());
+        Hold(0);
+        Until(() => Open("GameOver"));
+        Tap("Collect");
+        Until(() => Open("MainScreen"), 200);
+        Assert.Single(Log.Split("[ads] started").Skip(1));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -32,19 +33,24 @@ public class GameRuleTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, 0, false, 1)]
-    [InlineData(-30, 0, false, 0)]
-    [InlineData(0, 180, false, 0)]
-    [InlineData(-30, 0, true, 1)]
-    public void APerfectLandingIsLevelAndFacingAhead(float pitch, float yaw, bool cheat, int perfect)
+    [InlineData(0, 0, false, 1, 0.5f, 0.55f)]
+    [InlineData(-30, 0, false, 0, 0.5f, 0.5f)]
+    [InlineData(0, 180, false, 0, 0.5f, 0.5f)]
+    [InlineData(-30, 0, true, 1, 0.98f, 1)]
+    public void APerfectLandingIsLevelAndFacingAhead(float pitch, float yaw, bool cheat, int perfect, float tankBefore, float tankAfter)
     {
         Play();
         Frames(60);
         Cheats.alwaysPerfect = cheat;
         Drop(3, Quaternion.Euler(pitch, yaw, 0));
+        Player.fuelAmount = Player.fuelMax * tankBefore;
         Until(() => Player.inAir);
         Until(() => !Player.inAir);
         Assert.Equal(perfect, Player.perfectCount);
+        // A perfect landing refills 5% of the tank, up to a full one, and adds the bonus to the fast speed.
+        Assert.Equal(tankAfter, Player.fuelAmount / Player.fuelMax, 3);
+        float fastSpeed = (Player.baseFastSpeed + perfect * Player.perfectSpeedBonus) * Var.GetSpeedMultiplier(Var.speedLevel);
+        Assert.Equal(fastSpeed, typeof(PlayerControl).GetField("fastSpeed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Player));
     }
 
     [Fact]

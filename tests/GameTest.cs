@@ -82,4 +82,10 @@ public abstract class GameTest : IDisposable
     protected static PlayerControl Player => The.playerControl;
     protected static float Speed => Player.GetComponent<Rigidbody>().velocity.magnitude;
     protected static gameState State => The.gameManager.gameState;
+
+    /// <summary>Compares a vector field by field, to two decimals.</summary>
+    protected static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.Equal((expected.x, expected.y, expected.z), ((float)System.Math.Round(actual.x, 2), (float)System.Math.Round(actual.y, 2), (float)System.Math.Round(actual.z, 2)));
+    }
 }
