@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse }
+    public enum ForceMode { Force, Impulse }
 
     public struct LayerMask
     {
@@ -71,11 +71,8 @@ namespace UnityEngine
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => angularVelocity += Change(torque, mode, InverseInertia);
 
-        static Vector3 Change(Vector3 v, ForceMode mode, System.Func<Vector3, Vector3> perMass)
-        {
-            if (mode == ForceMode.Force || mode == ForceMode.Impulse) v = perMass(v);
-            return mode == ForceMode.Force || mode == ForceMode.Acceleration ? v * Time.fixedDeltaTime : v;
-        }
+        static Vector3 Change(Vector3 v, ForceMode mode, System.Func<Vector3, Vector3> perMass) =>
+            mode == ForceMode.Force ? perMass(v) * Time.fixedDeltaTime : perMass(v);
 
         /// <summary>A solid box the size of the body's box collider.</summary>
         Vector3 InverseInertia(Vector3 torque)
