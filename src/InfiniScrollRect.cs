@@ -191,7 +191,7 @@ public class InfiniScrollRect : MonoBehaviour, IPointerDownHandler{
 		closestElement = GetClosestElement();
 		
 		if(moveToClosestElement)
-			resting = closestElement != null && Mathf.Abs(closestElement.rectTransform.anchoredPosition.magnitude) < spacing * 0.5f && Mathf.Abs(scrollSpeed) < restingThereshold;
+			resting = closestElement != null && Mathf.Abs(scrollType == ScrollType.Vertical ? closestElement.rectTransform.anchoredPosition.y : closestElement.rectTransform.anchoredPosition.x) < spacing * 0.5f && Mathf.Abs(scrollSpeed) < restingThereshold;
 		else
 			resting = Mathf.Abs(scrollSpeed) < restingThereshold;
 
@@ -511,9 +511,9 @@ public class InfiniScrollRect : MonoBehaviour, IPointerDownHandler{
 	/// </summary>
 	IEnumerator ScrollToElementCoroutine(int targetIndex, float spinDuration, float spinDistance, float delay){
 		
-		yield return new WaitForSeconds(0.1f);
-		
 		scrollingAnimation = true;
+		
+		yield return new WaitForSeconds(0.1f);
 		
 		scrollSpeed = 0;
 		

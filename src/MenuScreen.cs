@@ -226,8 +226,8 @@ public class MenuScreen : MonoBehaviour {
 	}
 	
 	public static void TestWhipeCurrentMenu(bool whipeCurrentMenu){
-		// Any current menu with a previous menu is cleared, even without the whipe flag.
-		if(currentMenu && currentMenu.previousMenu)
+		// Only the whipe flag clears the current menu, so closing another screen keeps back navigation.
+		if(whipeCurrentMenu && currentMenu && currentMenu.previousMenu)
 			currentMenu = null;
 	
 		if(whipeCurrentMenu)
@@ -247,8 +247,8 @@ public class MenuScreen : MonoBehaviour {
 
 	public static bool IsOpen(string targetMenuName){
 		var menu = GetByName(targetMenuName);
-		// Throws when no screen has that name, since GetByName returns null.
-		return menu.open;
+		// False when no screen has that name.
+		return menu && menu.open;
 	}
 	
 }

@@ -557,7 +557,7 @@ public class PlayerControl : MonoBehaviour
         // The template stays inactive in place; each call clones it and moves the clone under the
         // camera.
         var ef = Instantiate(levelUpEffect, levelUpEffect.transform.parent);
-        levelUpEffect.transform.localPosition = Vector3.zero;
+        ef.transform.localPosition = Vector3.zero;
         ef.gameObject.SetActive(true);
         ef.transform.SetParent(The.gameCamera.transform);
                             

@@ -105,9 +105,11 @@ public class PrefabSpawner : MonoBehaviour {
         {
 
             // Spawner scale reads the world lossyScale, but Original reads localScale. Both are
-            // written back as localScale.
+            // written back as localScale; under the spawner as parent, unit scale already matches it.
             case TransformType.Spawner:
-                if (spawnTransform)
+                if (setSparent)
+                    scale = Vector3.one;
+                else if (spawnTransform)
                     scale = spawnTransform.lossyScale;
                 else
                     scale = transform.lossyScale;

@@ -51,6 +51,7 @@ public class ComponentTests : GameTest
         Assert.True(MenuScreen.IsOpen("B") && !MenuScreen.IsOpen("A") && a.gameObject.activeSelf);
         Frames(16);
         Assert.False(a.gameObject.activeSelf);
+        MenuScreen.Close("A");
         MenuScreen.OpenPrevious();
         Assert.True(MenuScreen.IsOpen("A") && !b.gameObject.activeSelf);
         MenuScreen.CloseAll();
@@ -177,7 +178,7 @@ public class ComponentTests : GameTest
         Transform spawned = Host.Find("Prefab(Clone)").transform;
         Assert.Same(spawner.transform, spawned.parent);
         Near(new Vector3(1, 2, 3), spawned.position);
-        Near(new Vector3(4, 4, 4), spawned.lossyScale);
+        Near(new Vector3(2, 2, 2), spawned.lossyScale);
         spawner.position = spawner.scale = PrefabSpawner.TransformType.Reset;
         spawner.setSparent = false;
         Near(Vector3.zero, spawner.Spawn(0).position);
