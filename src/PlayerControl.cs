@@ -146,15 +146,14 @@ public class PlayerControl : MonoBehaviour
         }
 
 
-        // The ray length 1.5 is the air test: true means nothing is within 1.5 units below, so the
-        // variable holds "airborne", not "grounded".
-        bool groundedCheck = !Physics.Raycast(transform.position, Vector3.down, 1.5f);
-        if (inAir && !groundedCheck)
+        // The ray length 1.5 is the air test: true means nothing is within 1.5 units below.
+        bool airborne = !Physics.Raycast(transform.position, Vector3.down, 1.5f);
+        if (inAir && !airborne)
         {
             CheckLanding();
         }
 
-        if (!inAir && groundedCheck)
+        if (!inAir && airborne)
         {
             Audio.PlayClip(The.sound.takeOff, 0.55f);
             
@@ -169,7 +168,7 @@ public class PlayerControl : MonoBehaviour
 
         // Assigned only after both edge checks above, which compare the new reading against last
         // frame's inAir to detect landing and take-off.
-        inAir = groundedCheck;
+        inAir = airborne;
 
 
         waterSource.source.enabled = !inAir && The.gameManager.gameState != gameState.gameOver;
@@ -486,9 +485,6 @@ public class PlayerControl : MonoBehaviour
 
     void CheckLanding()
     {
-        // Computed before the tutorial return; the value is not used further below.
-        var angle = (rb.rotation.eulerAngles.x + 180) % 360;
-        
         // During the tutorial the first landing finishes it and is never scored.
         if (!Var.tutorialCompleted)
         {
@@ -530,7 +526,7 @@ public class PlayerControl : MonoBehaviour
                 perfectParticles.Play();
                 The.gameCamera.anim.SetTrigger("PerfectLand");
                 
-                Vibration.Impact(2);
+                Vibration.Impact(IosTapticFeedback.ImpactFeedback.Heavy);
               
                 if (perfectCount > Var.perfectLandingStreak)
                 {
@@ -540,7 +536,7 @@ public class PlayerControl : MonoBehaviour
             else
             {
                 perfectCount = 0;
-                Vibration.Impact(0);
+                Vibration.Impact(IosTapticFeedback.ImpactFeedback.Light);
             }
 
         }
@@ -578,8 +574,8 @@ public class PlayerControl : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        var bounciness = collision.relativeVelocity;
-        var mag = bounciness.magnitude;
+        var relativeVelocity = collision.relativeVelocity;
+        var mag = relativeVelocity.magnitude;
         
         var rampDetail = collision.collider.GetComponent<JumpRamp>(); 
         if (rampDetail)
@@ -599,7 +595,7 @@ public class PlayerControl : MonoBehaviour
                 Audio.PlayClip(The.sound.touchWaterSounds[UnityEngine.Random.Range(0, The.sound.touchWaterSounds.Length)]);
             }
 
-            bobSpeed -= bounciness * 0.4f;
+            bobSpeed -= relativeVelocity * 0.4f;
             bobSpeed.z *= 0.2f;
         }
 
