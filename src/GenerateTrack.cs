@@ -235,8 +235,7 @@ public class GenerateTrack : MonoBehaviour
         // Distance is mapped to 0..1 between near and far and shaped by the curve, e.g. with
         // defaults a distance of 1050 gives 0.5 before the curve.
         float lerpVal = Mathf.InverseLerp(nearDistance, farDistance, dist);
-        float val = 0;
-        val = Mathf.Lerp(0, offset, objectAppearCurve.Evaluate(lerpVal));
+        float val = Mathf.Lerp(0, offset, objectAppearCurve.Evaluate(lerpVal));
         // Only the vertical offset is returned; the caller adds it to the spawn position.
         return new Vector3(0, val, 0);
     }
