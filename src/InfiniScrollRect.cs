@@ -158,17 +158,15 @@ public class InfiniScrollRect : MonoBehaviour, IPointerDownHandler{
 				
 				Vector2 grabPos = Input.mousePosition;
 				
-				float finalFactor = scrollingSensitivity;
-				
 				switch(scrollType){
 					case ScrollType.Horizontal:
 						// Absolute mapping from the grab point, not per-frame deltas, so a fast
 						// drag never accumulates error.
-						scrollValue = preGrabScrollValue + (grabPos.x - origGrabPos.x) * finalFactor;
+						scrollValue = preGrabScrollValue + (grabPos.x - origGrabPos.x) * scrollingSensitivity;
 						scrollSpeed = Input.GetAxis("Mouse X") * slidingFactor;
 						break;
 					case ScrollType.Vertical:
-						scrollValue = preGrabScrollValue + (grabPos.y - origGrabPos.y) * finalFactor;
+						scrollValue = preGrabScrollValue + (grabPos.y - origGrabPos.y) * scrollingSensitivity;
 						scrollSpeed = Input.GetAxis("Mouse Y") * slidingFactor;
 						break;
 				}
@@ -280,27 +278,27 @@ public class InfiniScrollRect : MonoBehaviour, IPointerDownHandler{
 		
 		// Maps position into curve time, 0 at minus half the transformation distance, 0.5 at
 		// centre, 1 at plus half; with 300 the range is ±150.
-		float refPos2 = (transformationDistance * 0.5f + refPos)/transformationDistance;
+		float curveTime = (transformationDistance * 0.5f + refPos)/transformationDistance;
 		
 		if(transforming.usePosition)
-			newPos = transforming.positionCurve.Evaluate(refPos2) * transforming.positionCurveHeight;
+			newPos = transforming.positionCurve.Evaluate(curveTime) * transforming.positionCurveHeight;
 		
 		if(transforming.useRotation)
-			element.rectTransform.rotation = Quaternion.Euler(0,0,transforming.rotationCurve.Evaluate(refPos2) * transforming.rotationCurveHeight);
+			element.rectTransform.rotation = Quaternion.Euler(0,0,transforming.rotationCurve.Evaluate(curveTime) * transforming.rotationCurveHeight);
 		
 		if(transforming.useScaling)
-			element.rectTransform.localScale = Vector3.one * transforming.scalingCurve.Evaluate(refPos2) * transforming.scalingCurveHeight;
+			element.rectTransform.localScale = Vector3.one * transforming.scalingCurve.Evaluate(curveTime) * transforming.scalingCurveHeight;
 		
 		
 		if(coloring.colorElements)	
 			switch(coloring.coloringType){
 				case ColoringFeatures.ColorType.Image:
 					if(element.image)
-						element.image.color = Color.Lerp(coloring.farColor, coloring.centerColor, coloring.curve.Evaluate(refPos2));
+						element.image.color = Color.Lerp(coloring.farColor, coloring.centerColor, coloring.curve.Evaluate(curveTime));
 					break;
 				case ColoringFeatures.ColorType.CanvasGroup:
 					if(element.canvasGroup)
-						element.canvasGroup.alpha = Mathf.Lerp(coloring.farColor.a, coloring.centerColor.a, coloring.curve.Evaluate(refPos2));
+						element.canvasGroup.alpha = Mathf.Lerp(coloring.farColor.a, coloring.centerColor.a, coloring.curve.Evaluate(curveTime));
 					break;
 			}
 		
@@ -356,7 +354,7 @@ public class InfiniScrollRect : MonoBehaviour, IPointerDownHandler{
 			RectTransform rect = child.GetComponent<RectTransform>();
 			
 			if(rect)
-				AddElement(child.GetComponent<RectTransform>());
+				AddElement(rect);
 			
 		}
 		
