@@ -138,7 +138,7 @@ public static class Vibration
         {
             // On the Android path the feedback index becomes a duration of index + 1 ms; e.g.
             // index 2 vibrates for 3 ms.
-            Vibrate((long)index + 1);
+            Vibrate(index + 1);
         }
         else if (CanTaptic())
         {
@@ -162,7 +162,7 @@ public static class Vibration
         // With onlyIos set, the Android vibration is skipped.
         if (isAndroid() && !onlyIos)
         {
-            Vibrate((long)index + 1);
+            Vibrate(index + 1);
         }
         else if (CanTaptic())
         {
@@ -180,8 +180,7 @@ public static class Vibration
 
     public static bool CanTaptic()
     {
-        bool result = false;
-        return result;
+        return false;
     }
 
     #endregion
