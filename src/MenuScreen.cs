@@ -227,9 +227,6 @@ public class MenuScreen : MonoBehaviour {
 	
 	public static void TestWhipeCurrentMenu(bool whipeCurrentMenu){
 		// Only the whipe flag clears the current menu, so closing another screen keeps back navigation.
-		if(whipeCurrentMenu && currentMenu && currentMenu.previousMenu)
-			currentMenu = null;
-	
 		if(whipeCurrentMenu)
 			currentMenu = null;
 		
