@@ -169,8 +169,8 @@ namespace Rennotra.UI{
 
 
 
-		public virtual void SetToggleGraphics(bool testBool){
-			if(testBool)
+		public virtual void SetToggleGraphics(bool toggledOn){
+			if(toggledOn)
 				SetEnabled();
 			else
 				SetDisabled();
