@@ -13,8 +13,8 @@ namespace Rennotra.Math
         {
             // A unit box gives local points in [-0.5,0.5], which the transform maps into its own
             // scaled, rotated cube.
-            Vector3 size = RandomInsideBox(Vector3.one);
-            return trans.TransformPoint(size);
+            Vector3 localPoint = RandomInsideBox(Vector3.one);
+            return trans.TransformPoint(localPoint);
         }
 
         public static Vector3 RandomInsideBox(Vector3 size)
