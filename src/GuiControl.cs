@@ -379,8 +379,8 @@ public class GuiControl : MonoBehaviour
         }, The.playerControl.engineGameSound.volume,0,1).setEaseInQuad();
 
         Var.bestDistance = Mathf.Max(Var.bestDistance, The.playerControl.distance);
-        bestDist.text = ((Var.bestDistance) * 10f) + "m";
-        GameOverDistance.text = (The.playerControl.distance * 10f).ToString("") + "m";
+        bestDist.text = (Var.bestDistance * 10f) + "m";
+        GameOverDistance.text = (The.playerControl.distance * 10f) + "m";
 
         GameOverTotalScore.text = Math.GetNumberWithSuffix(Var.score, 2);
         GameOverDoubleText.text = Math.GetNumberWithSuffix(Var.score * 2, 2);
