@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the game jobs rest on.
+/// The rules that play rests on.
 /// </summary>
 public class GameRuleTests : GameTest
 {

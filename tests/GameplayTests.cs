@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a game job, through the Game scene as the player drives it.
+/// What the player does, through the Game scene as the player drives it.
 /// </summary>
-public class GameJobTests : GameTest
+public class GameplayTests : GameTest
 {
     [Fact]
     public void Boot_ReadsTheSaveOpensTheMenuAndLaysTheWorld()
