@@ -16,12 +16,11 @@ namespace Rennotra
         public static bool musicEnabled = true;
 
         // Misc
-        public static DateTime TimeFromBinary(string sourceString)
+        public static DateTime TimeFromBinary(string key)
         {
             // A missing key falls back to the current time. A stored string that is not numeric
             // makes Convert.ToInt64 throw.
-            long temp = Convert.ToInt64(PlayerPrefs.GetString(sourceString, CurrentBinaryTimeString()));
-            return DateTime.FromBinary(temp);
+            return DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(key, CurrentBinaryTimeString())));
         }
 
         public static string CurrentBinaryTimeString()
